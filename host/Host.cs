@@ -1,0 +1,4 @@
+public static class Host
+{
+  public static void Main() { }
+}
