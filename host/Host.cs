@@ -21,8 +21,14 @@ public static class Host
     switch (words.FirstOrDefault())
     {
       case "tap":
+        var target = arg == null ? null : Find(arg);
+        if (arg != null && target == null)
+        {
+          Console.WriteLine("no " + arg);
+          break;
+        }
         // A bare tap lands on empty space.
-        Input.mousePosition = arg == null ? new Vector3(1000, 1000, 0) : Find(arg)?.transform.position ?? new Vector3(1000, 1000, 0);
+        Input.mousePosition = target?.transform.position ?? new Vector3(1000, 1000, 0);
         Input.mouseDown = true;
         Frame();
         break;

@@ -63,6 +63,7 @@ public class MainGameLoopScript : MonoBehaviour
     Debug.Log("HiScore : " + hiScore);
 
     AdMobAndroid.requestInterstital("ADMOB_INTERSTITIAL_UNIT_ID");
+    GenerateBKGCubes();
   }
 
   public virtual void  Update ()
