@@ -40,7 +40,7 @@ public class GameTests : HostTest
     Assert.Contains("colour (1.069, 1.425, 1.069)", Type("show wall1"));
     Assert.Contains("colour (2.137, 1.425, 1.069)", Type("show wall2"));
     Assert.Contains("rotation (0, 0, 0.75), renderer on colour (1.425, 1.71, 1.069)", Type("show LightCube"));
-    // Below 600 on band 6, wall1 takes the other colour.
+    // Below 600 on band 6, wall1 and wall4 take the other colour.
     Type("spectrum 0.0005", "frames 1");
     Assert.Contains("colour (1.425, 0.475, 0.534)", Type("show wall4"));
   }
