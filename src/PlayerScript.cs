@@ -57,8 +57,8 @@ public class PlayerScript : MonoBehaviour
 
   public virtual void  Update ()
   {
-    // FORCE MODE TO INPLAY ONCE LVL CLEAR ANIMATION completes
-    if (mode == "gamestartanimation" && !GameObject.FindGameObjectWithTag("PlayerEmpty").animation.IsPlaying("LvlClear6"))
+    // FORCE MODE TO INPLAY ONCE GAME START ANIMATION completes
+    if (mode == "gamestartanimation" && !GameObject.FindGameObjectWithTag("PlayerEmpty").animation.IsPlaying("GameStart"))
     {
       mode = "inplay";
     }
@@ -202,10 +202,11 @@ public class PlayerScript : MonoBehaviour
   public virtual void  newLvl ()
   {
     // Picks one of four fixed offsets for the next maze area. For example, case 2 from the player
-    // at (0,0) gives (3,16), which is over 15 and so triggers a new pick.
+    // at (0,0) gives (3,16), which is over 15 and so triggers a new pick. The player's position is
+    // taken within x -9 to 19 and y -27 to 20, where at least one offset always fits.
     temp = UnityEngine.Random.Range(1, 5);
-    pX = (int) player.transform.position.x;
-    pY = (int) player.transform.position.y;
+    pX = (int) Mathf.Clamp(player.transform.position.x, -9, 19);
+    pY = (int) Mathf.Clamp(player.transform.position.y, -27, 20);
     switch (temp)
     {
       case 1 :

@@ -7,11 +7,11 @@ public class GameTests : HostTest
   PlayerScript Player => Get("Player").GetComponent<PlayerScript>();
   MainGameLoopScript Loop => Get("GameLoop").GetComponent<MainGameLoopScript>();
 
-  // From the title into the game, and its first frame, where play begins.
+  // From the title into the game, and through its start animation, after which play begins.
   string StartGame()
   {
     Host.Load("TitleScreen");
-    return Type("tap StartButtonPlane", "tap", "frames 1");
+    return Type("tap StartButtonPlane", "tap", "frames 30");
   }
 
   [Fact]
@@ -19,7 +19,8 @@ public class GameTests : HostTest
   {
     PlayerPrefs.SetInt("hiScore", 30);
     PlayerPrefs.SetInt("totalPlays", 4);
-    var printed = StartGame();
+    Host.Load("TitleScreen");
+    var printed = Type("tap StartButtonPlane", "tap", "frames 1");
     Assert.Contains("GameLoop plays music1", printed);
     Assert.Contains("HiScore : 30", printed);
     Assert.Contains("interstitial ADMOB_INTERSTITIAL_UNIT_ID loaded", printed);
@@ -29,6 +30,8 @@ public class GameTests : HostTest
     Assert.InRange(maze.y, -11, 15);
     Assert.Equal(maze + new Vector3(3, 3, 0), Get("End").transform.position);
     Assert.True(Get("PlayerEmpty").animation.IsPlaying("GameStart"));
+    Assert.Equal("gamestartanimation", Player.mode);
+    Type("frames 29");
     Assert.Equal("inplay", Player.mode);
   }
 
@@ -39,7 +42,7 @@ public class GameTests : HostTest
     Type("spectrum 0.001", "frames 2");
     Assert.Contains("colour (1.069, 1.425, 1.069)", Type("show wall1"));
     Assert.Contains("colour (2.137, 1.425, 1.069)", Type("show wall2"));
-    Assert.Contains("rotation (0, 0, 0.75), renderer on colour (1.425, 1.71, 1.069)", Type("show LightCube"));
+    Assert.Contains("rotation (0, 0, 8), renderer on colour (1.425, 1.71, 1.069)", Type("show LightCube"));
     // Below 600 on band 6, wall1 and wall4 take the other colour.
     Type("spectrum 0.0005", "frames 1");
     Assert.Contains("colour (1.425, 0.475, 0.534)", Type("show wall4"));
@@ -81,6 +84,9 @@ public class GameTests : HostTest
   public void NewLevelsAreAlwaysPlacedWithinTheArea()
   {
     StartGame();
+    // Flying far up-right before reaching the End still leaves a place for the next maze area.
+    Type("frames 50", "hit End", "frames 30");
+    Assert.Equal("inplay", Player.mode);
     for (int n = 0; n < 200; n++)
     {
       Player.newLvl();

@@ -5,8 +5,8 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test starts the program afresh in TitleScreen, with no saved stats and signed out, and types
-// its commands into the host.
+// Each test starts the program afresh in TitleScreen, at time 0, with no saved stats and signed out,
+// and types its commands into the host.
 public abstract class HostTest
 {
   readonly StringWriter output = new StringWriter();
@@ -16,6 +16,7 @@ public abstract class HostTest
     PlayerPrefs.DeleteAll();
     PlayGameServices.signedIn = false;
     PlayGameServices.achievements.Clear();
+    Time.time = 0;
     Console.SetOut(output);
     Host.Load("TitleScreen");
   }
