@@ -7,11 +7,12 @@ public class GameTests : HostTest
   PlayerScript Player => Get("Player").GetComponent<PlayerScript>();
   MainGameLoopScript Loop => Get("GameLoop").GetComponent<MainGameLoopScript>();
 
-  // From the title into the game, and through its start animation, after which play begins.
-  string StartGame()
+  // From the title into the game, and by default through its start animation, after which play
+  // begins.
+  string StartGame(int frames = 30)
   {
     Host.Load("TitleScreen");
-    return Type("tap StartButtonPlane", "tap", "frames 30");
+    return Type("tap StartButtonPlane", "tap", "frames " + frames);
   }
 
   [Fact]
@@ -19,8 +20,7 @@ public class GameTests : HostTest
   {
     PlayerPrefs.SetInt("hiScore", 30);
     PlayerPrefs.SetInt("totalPlays", 4);
-    Host.Load("TitleScreen");
-    var printed = Type("tap StartButtonPlane", "tap", "frames 1");
+    var printed = StartGame(1);
     Assert.Contains("GameLoop plays music1", printed);
     Assert.Contains("HiScore : 30", printed);
     Assert.Contains("interstitial ADMOB_INTERSTITIAL_UNIT_ID loaded", printed);
