@@ -70,7 +70,7 @@ public class MainGameLoopScript : MonoBehaviour
   {
     Debug.Log(_gameMode);
     // slow down rotation of the light cube
-    GameObject.FindGameObjectWithTag("LightCube").transform.Rotate(0, 0, (float)0.25);
+    GameObject.FindGameObjectWithTag("LightCube").transform.Rotate(0, 0, 0.25f);
 
     // PlayerScript sets the static _gameMode on a crash, and this copies it into the instance mode
     // that drives the death sequence.
@@ -221,7 +221,7 @@ public class MainGameLoopScript : MonoBehaviour
 
   public static void  AwardScore ()
   {
-    ((TextMesh)GameObject.FindWithTag("ScoreTxt").GetComponent(typeof(TextMesh))).text = score.ToString();
+    GameObject.FindWithTag("ScoreTxt").GetComponent<TextMesh>().text = score.ToString();
   }
 
   public virtual void  GenerateBKGCubes ()
@@ -273,8 +273,8 @@ public class MainGameLoopScript : MonoBehaviour
     Vector3 scorePosition = GameObject.FindWithTag("ScoreTxt").transform.position;
     // Moves the score text to make room for the added TOP text.
     scorePosition.x -= 2;
-    scorePosition.z -= (float)1.5;
-    scorePosition.y -= (float)0.68;
+    scorePosition.z -= 1.5f;
+    scorePosition.y -= 0.68f;
     GameObject.FindWithTag("ScoreTxt").transform.position = scorePosition;
 
     // totalPlays is written only here, so a game left before frame 25 of the death sequence is not

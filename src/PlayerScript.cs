@@ -147,7 +147,7 @@ public class PlayerScript : MonoBehaviour
       shakeX = Camera.mainCamera.transform.position.x;
       shakeY = Camera.mainCamera.transform.position.y;
       shakeZ = Camera.mainCamera.transform.position.z;
-      yield return new WaitForSeconds((float)0.04);
+      yield return new WaitForSeconds(0.04f);
 
       Vector3 shakePosition = Camera.mainCamera.transform.position;
       shakePosition.x = UnityEngine.Random.Range(shakeX - 1, shakeX + 1);
