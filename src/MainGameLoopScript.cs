@@ -157,11 +157,8 @@ public class MainGameLoopScript : MonoBehaviour
         // With odd play counts only, the interstitial shows on every other game.
         if ((totalPlays % 2) == 1)
         {
-          if (typeof(AdMobAndroid) != null)
-          {
-            AdMobAndroid.displayInterstital();
-            Debug.Log("Show Int Ad");
-          }
+          AdMobAndroid.displayInterstital();
+          Debug.Log("Show Int Ad");
         }
       }
 
@@ -174,11 +171,8 @@ public class MainGameLoopScript : MonoBehaviour
 
       if (newHiScore && deathcounter == 60)
       {
-        if (typeof(AdMobAndroid) != null)
-        {
-          PlayGameServices.submitScore("LEADERBOARD_ID", score);
-          Debug.Log("Submitting New HiScore Score");
-        }
+        PlayGameServices.submitScore("LEADERBOARD_ID", score);
+        Debug.Log("Submitting New HiScore Score");
 
         newHiScore = false;
       }
