@@ -345,7 +345,7 @@ public class PlayerScript : MonoBehaviour
 
 
     // The mode check applies only to the cube tag. A wall hit counts whatever the mode.
-    if ((((collision.transform.tag == "wall1" || collision.transform.tag == "wall2") || collision.transform.tag == "wall3") || collision.transform.tag == "wall4") || collision.transform.tag == "cube" && mode == "inplay")
+    if (collision.transform.tag == "wall1" || collision.transform.tag == "wall2" || collision.transform.tag == "wall3" || collision.transform.tag == "wall4" || (collision.transform.tag == "cube" && mode == "inplay"))
     {
       // stop playing music...
       audio.Stop();
