@@ -131,18 +131,18 @@ public class PlayerScript : MonoBehaviour
 
   public virtual IEnumerator deathSeq ()
   {
-    int temp = 0;
+    int shakes = 0;
 
-    float tempX = Camera.mainCamera.transform.position.x;
-    float tempY = Camera.mainCamera.transform.position.y;
-    float tempZ = Camera.mainCamera.transform.position.z;
+    float cameraX = Camera.mainCamera.transform.position.x;
+    float cameraY = Camera.mainCamera.transform.position.y;
+    float cameraZ = Camera.mainCamera.transform.position.z;
     float shakeX;
     float shakeY;
     float shakeZ;
 
     // 13 shakes 0.04 seconds apart, about half a second in all. Each shake moves the camera up to
     // 1 unit on each axis from its current spot.
-    while (temp <= 12)
+    while (shakes <= 12)
     {
       shakeX = Camera.mainCamera.transform.position.x;
       shakeY = Camera.mainCamera.transform.position.y;
@@ -154,12 +154,12 @@ public class PlayerScript : MonoBehaviour
       shakePosition.y = UnityEngine.Random.Range(shakeY - 1, shakeY + 1);
       shakePosition.z = UnityEngine.Random.Range(shakeZ - 1, shakeZ + 1);
       Camera.mainCamera.transform.position = shakePosition;
-      temp++;
+      shakes++;
     }
 
 
     // Puts the camera back where it was before the shake.
-    Camera.mainCamera.transform.position = new Vector3(tempX, tempY, tempZ);
+    Camera.mainCamera.transform.position = new Vector3(cameraX, cameraY, cameraZ);
   }
 
   public virtual void  UpdatePlayerMovement ()
