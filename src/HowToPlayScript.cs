@@ -3,10 +3,6 @@ using UnityEngine;
 [System.Serializable]
 public class HowToPlayScript : MonoBehaviour
 {
-  public HowToPlayScript ()
-  {
-  }
-
   public virtual void  Start ()
   {
   }
