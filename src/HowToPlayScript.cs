@@ -9,10 +9,10 @@ public class HowToPlayScript : MonoBehaviour
 
   public virtual void  Update ()
   {
-  // Any tap anywhere leaves the instructions and starts a game.
-  if (Input.GetMouseButtonDown(0))
-        {
-            Application.LoadLevel("GameScene");
-        }
+    // Any tap anywhere leaves the instructions and starts a game.
+    if (Input.GetMouseButtonDown(0))
+    {
+      Application.LoadLevel("GameScene");
+    }
   }
 }

@@ -38,7 +38,7 @@ public class TitleScript : MonoBehaviour
     // The visualizer runs every frame, including frames with a tap.
     musicVisualizer();
 
-   if (Input.GetMouseButtonDown(0))
+    if (Input.GetMouseButtonDown(0))
     {
       ray = Camera.main.ScreenPointToRay(Input.mousePosition);
       if (Physics.Raycast(ray, out hit))
