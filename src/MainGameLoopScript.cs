@@ -44,7 +44,7 @@ public class MainGameLoopScript : MonoBehaviour
   public GameObject[] bkgCube1Array;
   public GameObject[] bkgCube2Array;
 
-  public virtual void  Start ()
+  public virtual void Start ()
   {
     colorCounter = 0;
     counter = 0;
@@ -66,7 +66,7 @@ public class MainGameLoopScript : MonoBehaviour
     GenerateBKGCubes();
   }
 
-  public virtual void  Update ()
+  public virtual void Update ()
   {
     Debug.Log(_gameMode);
     // slow down rotation of the light cube
@@ -213,12 +213,12 @@ public class MainGameLoopScript : MonoBehaviour
     counter++;
   }
 
-  public static void  AwardScore ()
+  public static void AwardScore ()
   {
     GameObject.FindWithTag("ScoreTxt").GetComponent<TextMesh>().text = score.ToString();
   }
 
-  public virtual void  GenerateBKGCubes ()
+  public virtual void GenerateBKGCubes ()
   {
     // Builds a 13 by 18 grid of 234 cubes spaced 3 units apart, x from -16 to 20 and y from -16 to
     // 35, at depth 500.
@@ -253,7 +253,7 @@ public class MainGameLoopScript : MonoBehaviour
     bkgCube2Array = GameObject.FindGameObjectsWithTag("BKGCube2");
   }
 
-  public virtual void  savePlayerStats ()
+  public virtual void savePlayerStats ()
   {
     // Only a strictly higher score counts as a new high score, so matching the old best does not
     // resubmit it.
@@ -277,7 +277,7 @@ public class MainGameLoopScript : MonoBehaviour
     PlayerPrefs.SetInt("totalPlays", totalPlays);
   }
 
-  public virtual void  musicVisualizer ()
+  public virtual void musicVisualizer ()
   {
     sampleCount = 0;
     count = 0;

@@ -36,7 +36,7 @@ public class PlayerScript : MonoBehaviour
 
   public GameObject[] MazeAllArray;
 
-  public virtual void  Start ()
+  public virtual void Start ()
   {
     // Speed is in world units per second along each axis of the diagonal.
     moveSpeed = 12;
@@ -55,7 +55,7 @@ public class PlayerScript : MonoBehaviour
 
   }
 
-  public virtual void  Update ()
+  public virtual void Update ()
   {
     // FORCE MODE TO INPLAY ONCE GAME START ANIMATION completes
     if (mode == "gamestartanimation" && !GameObject.FindGameObjectWithTag("PlayerEmpty").animation.IsPlaying("GameStart"))
@@ -162,7 +162,7 @@ public class PlayerScript : MonoBehaviour
     Camera.mainCamera.transform.position = new Vector3(cameraX, cameraY, cameraZ);
   }
 
-  public virtual void  UpdatePlayerMovement ()
+  public virtual void UpdatePlayerMovement ()
   {
     if (mode == "lvlclr")
     {
@@ -199,7 +199,7 @@ public class PlayerScript : MonoBehaviour
     }
   }
 
-  public virtual void  newLvl ()
+  public virtual void newLvl ()
   {
     // Picks one of four fixed offsets for the next maze area. For example, case 2 from the player
     // at (0,0) gives (3,16), which is over 15 and so triggers a new pick. The player's position is
@@ -254,7 +254,7 @@ public class PlayerScript : MonoBehaviour
     }
   }
 
-  public virtual void  CheckInput ()
+  public virtual void CheckInput ()
   {
     //clicking on LEFT or Right triangles switched the direction...
     if (Input.GetMouseButtonDown(0))
@@ -311,7 +311,7 @@ public class PlayerScript : MonoBehaviour
     }
   }
 
-  public virtual void  OnCollisionEnter (Collision collision)
+  public virtual void OnCollisionEnter (Collision collision)
   {
     Debug.Log("HIT : " + collision.transform.tag);
     if (collision.transform.tag == "End" && mode == "inplay")

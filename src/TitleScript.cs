@@ -21,7 +21,7 @@ public class TitleScript : MonoBehaviour
   public int i;
   public int ii;
 
-  public virtual void  Start ()
+  public virtual void Start ()
   {
     samples = new float[1024];
     curValues = new float[9];
@@ -33,7 +33,7 @@ public class TitleScript : MonoBehaviour
     AdMobAndroid.createBanner("ADMOB_BANNER_UNIT_ID", AdMobAndroidAd.BANNER, AdMobAdPlacement.TOP_CENTER);
 
   }
-  public virtual void  Update ()
+  public virtual void Update ()
   {
     // The visualizer runs every frame, including frames with a tap.
     musicVisualizer();
@@ -85,7 +85,7 @@ public class TitleScript : MonoBehaviour
     }
   }
 
-  public virtual void  musicVisualizer ()
+  public virtual void musicVisualizer ()
   {
 
     sampleCount = 0;
